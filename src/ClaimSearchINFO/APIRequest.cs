@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+
+namespace ClaimSearchINFO
+{
+    class APIRequest
+    {
+        public bool callApi(string url, ref string responseXML)
+        {
+
+            try
+            {
+                APIRequest req = new APIRequest();
+                req.MaxJsonLength = int.MaxValue;
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                request.Method = "GET";
+
+                request.ContentType = "application/json";
+
+                request.Timeout = 100000;
+                request.Proxy = null;
+                using (WebResponse response = request.GetResponse())
+                {
+                    StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
+
+
+                    String readValue = reader.ReadToEnd();
+                    responseXML = readValue;
+
+
+
+
+
+                    if (response != null)
+
+                        response.Close();
+                }
+                return true;
+            }
+
+            catch (Exception ex)
+            {
+                responseXML = ex.Message;
+                return false;
+
+            }
+        }
+
+        public int MaxJsonLength { get; set; }
+    }
+}
