@@ -17,6 +17,17 @@ using BraveTix;
 namespace BraveTix
 {
     /// <summary>
+    /// The service contract: one JSON POST with a bare body at Service1.svc/getproposaldetail.
+    /// </summary>
+    [ServiceContract]
+    public interface IService1
+    {
+        [OperationContract]
+        [WebInvoke(Method = "POST", UriTemplate = "getproposaldetail", RequestFormat = WebMessageFormat.Json, ResponseFormat = WebMessageFormat.Json, BodyStyle = WebMessageBodyStyle.Bare)]
+        Getproposaldetail getproposaldetail(Request req);
+    }
+
+    /// <summary>
     /// Mirrors the entity payload as it arrives. Property names are the JSON keys. Newtonsoft.Json
     /// matches keys to names without regard to case when reading, but writes each name exactly as
     /// declared, so renaming a property changes the output key. Members typed object take whatever

@@ -45,12 +45,12 @@ namespace BraveTix
             string pnum = req.ProposalNumber.ToString();
 
 
-            string api1 = "https://api-uat.example/RenewalRetail/getEntity?proposalNumber="+Uri.EscapeDataString(pnum)+"";
-            string api2 = "https://api-uat.example/HealthCore/searchEntity";
+            string api1 = System.Configuration.ConfigurationManager.AppSettings.Get("APIBaseUrl") + "/RenewalRetail/getEntity?proposalNumber="+Uri.EscapeDataString(pnum)+"";
+            string api2 = System.Configuration.ConfigurationManager.AppSettings.Get("APIBaseUrl") + "/HealthCore/searchEntity";
 
             log = new JavaScriptSerializer().Serialize(req);
             serLog.Clear();
-            serLog.Add("@RequestUri", HttpContext.Current.Request.Url.ToString());
+            serLog.Add("@RequestUri", System.ServiceModel.OperationContext.Current.IncomingMessageHeaders.To.ToString());
             serLog.Add("@RequestMessage", log);
             int logid1 = validate.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
             reqq.partyCode = req.MemberCode.ToString();
@@ -135,7 +135,7 @@ namespace BraveTix
                             foreach (string n in set)
                             {
 
-                                String api3 = "https://underwriting.example/BaNCSServicesHL/api/UnderwritingServices/HealthMember/13.0/getEntity?proposalNumber=" + Uri.EscapeDataString(n);
+                                String api3 = System.Configuration.ConfigurationManager.AppSettings.Get("UnderwritingBaseUrl") + "/BaNCSServicesHL/api/UnderwritingServices/HealthMember/13.0/getEntity?proposalNumber=" + Uri.EscapeDataString(n);
                                 serLog.Clear();
                                 serLog.Add("@RequestUri", api3);
                                 serLog.Add("@RequestMessage", "");
@@ -149,7 +149,7 @@ namespace BraveTix
                                 sourname = req.SourceName.ToString();
                                 if (sourname != "" && sourname != null)
                                 {
-                                    cer = p.getproposaldetail(logres, sourname);
+                                    cer.Response.AddRange(p.getproposaldetail(logres, sourname).Response);
 
                                     log2 = new JavaScriptSerializer().Serialize(cer);
                                     serLog.Clear();
@@ -161,7 +161,7 @@ namespace BraveTix
 
                                 else if (sourname == "" || sourname == null)
                                 {
-                                    cer = p.getproposaldetail(logres, sourname);
+                                    cer.Response.AddRange(p.getproposaldetail(logres, sourname).Response);
 
                                     log2 = new JavaScriptSerializer().Serialize(cer);
                                     serLog.Clear();
