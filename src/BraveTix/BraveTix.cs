@@ -46,6 +46,7 @@ namespace BraveTix
                 //To read the response data
                 StreamReader sr = new StreamReader(webResponse.GetResponseStream(), System.Text.Encoding.UTF8);
                 string result = sr.ReadToEnd();
+                webResponse.Close();
                 responseXML = statusCode.ToString() + "_" + result;
                 return true;
             }

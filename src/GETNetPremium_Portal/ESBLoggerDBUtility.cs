@@ -55,6 +55,7 @@ namespace GETNetPremium_Portal
 
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
                 var reader = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+                webResponse.Close();
 
                 ESBLoggerDBUtility.HRReturnResponse quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.HRReturnResponse>(reader);
                 objESBLog.respDT = DateTime.Now;
@@ -170,6 +171,7 @@ namespace GETNetPremium_Portal
                 
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
                 var reader = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+                webResponse.Close();
 
                 ESBLoggerDBUtility.GetrenewalPropslResp quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.GetrenewalPropslResp>(reader);
                 objESBLog.respDT = DateTime.Now;
@@ -244,6 +246,7 @@ namespace GETNetPremium_Portal
                 webRequest.Method = "GET";
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
                 var reader = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+                webResponse.Close();
 
                 ESBLoggerDBUtility.GetRenewalDetailsResp quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.GetRenewalDetailsResp>(reader);
                 objESBLog.respDT = DateTime.Now;
@@ -356,7 +359,7 @@ namespace GETNetPremium_Portal
         {
             try
             {
-                if (task != null && (!(task.Status == TaskStatus.RanToCompletion && task.IsCompleted == false && task.Status != TaskStatus.Running && task.Status != TaskStatus.WaitingToRun) || task.Status == TaskStatus.WaitingForActivation))
+                if (task != null && task.IsCompleted)
                 {
                     task.Dispose();
                 }
@@ -375,7 +378,7 @@ namespace GETNetPremium_Portal
         {
             try
             {
-                if (task != null && (!(task.Status == TaskStatus.RanToCompletion && task.IsCompleted == false && task.Status != TaskStatus.Running && task.Status != TaskStatus.WaitingToRun) || task.Status == TaskStatus.WaitingForActivation))
+                if (task != null && task.IsCompleted)
                 {
                     task.Dispose();
                 }
