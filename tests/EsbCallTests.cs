@@ -6,14 +6,6 @@ namespace Tests
     [Collection("hosts")]
     public class EsbCallTests
     {
-        readonly Hosts hosts;
-
-        public EsbCallTests(Hosts hosts)
-        {
-            this.hosts = hosts;
-            hosts.Forget();
-        }
-
         [Fact]
         public void MakeCallHRAmountGivesThePolicyOrThePartysLastMonth()
         {
