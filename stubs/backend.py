@@ -35,6 +35,8 @@ def search_entity(body):
                           "statusCode": d["policyStatus"], "inceptionDate": d["policyInceptionDate"],
                           "expiryDate": d["policyExpiryDate"], "productCode": d["productCode"],
                           "searchResult": []})
+    if not found:
+        return {"searchEntityDetail": None, "response": response("1001", "No record found for the party code")}
     return {"searchEntityDetail": found, "response": response("200", "Success"),
             "count": len(found), "resultCount": len(found)}
 

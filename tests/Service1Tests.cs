@@ -44,6 +44,8 @@ namespace Tests
             // Back-end codes come translated through CodeLookup.
             Assert.Equal("Male", r.Gender);
             Assert.Equal("Spouse", r.Relation);
+            // A Wellness ID makes it a wellness policy, whatever the holder's other details hold.
+            Assert.Equal("Y", r.EW_Policy);
             // The request's log row, and the back-end call's, each get their answer.
             hosts.WaitFor("ServiceLog", "Service1.svc/getproposaldetail", "Fetched Successfully");
             hosts.WaitFor("ServiceLog", "getEntity?proposalNumber=PR100001", "Health Shield");
@@ -52,10 +54,15 @@ namespace Tests
         [Fact]
         public void ByMemberCodeAnswersEveryProposalOfTheMember()
         {
-            Getproposaldetail answer = Call("", "Customer Portal", "PC1001");
+            Getproposaldetail answer = Call(null, "Customer Portal", "PC1001");
 
             Assert.Equal(new[] { "PR100001", "PR100002" }, answer.Response.Select(r => r.ProposalNumber).OrderBy(n => n));
             Assert.All(answer.Response, r => Assert.Equal("Fetched Successfully", r.responsemessege));
+            // Given a proposal number too, its answer stays beside those of the member (PC1002: PR100001).
+            Assert.Equal(new[] { "PR100001", "PR100002" },
+                Call("PR100002", "Customer Portal", "PC1002").Response.Select(r => r.ProposalNumber).OrderBy(n => n));
+            // A member the back end finds nothing for gets no details, not a fault.
+            Assert.Null(Call("", "Customer Portal", "PC404").Response);
         }
 
         [Fact]
@@ -67,11 +74,14 @@ namespace Tests
 
         [Theory]
         [InlineData("PR100001", "", "Enter Source Name")]
+        [InlineData("PR100001", null, "Enter Source Name")]
         [InlineData("PR100001", "Agency", "Enter Valid Source Name")]
         [InlineData("PR404", "Customer Portal", "Invalid Proposal Number")]
+        // PR100003 has no plan name: the failure is answered, not an empty list.
+        [InlineData("PR100003", "Customer Portal", "Object reference not set to an instance of an object")]
         public void TheRequestsChecks(string proposalNumber, string sourceName, string message)
         {
-            Assert.Equal(message, Call(proposalNumber, sourceName, "").Response.Single().responsemessege);
+            Assert.Equal(message, Call(proposalNumber, sourceName, null).Response.Single().responsemessege);
         }
     }
 }

@@ -166,7 +166,7 @@ namespace BraveTix
 
     public class Document
     {
-        public List<Document> document { get; set; }
+        public List<Document2> document { get; set; }
     }
 
     public class Document2

@@ -433,14 +433,14 @@ namespace BraveTix
                                         {
                                             if (wid.attributes.attributeName == "Wellness ID")
                                             {
-                                                if (wid.attributes.attributeValue != "")
+                                                if (!string.IsNullOrEmpty(wid.attributes.attributeValue))
                                                 {
                                                     r.EW_Policy = "Y";
 
                                                 }
 
                                             }
-                                            else if(wid.attributes.attributeName == "Wellness ID"&& wid.attributes.attributeValue == null ||wid.attributes.attributeValue == "")
+                                            else if(wid.attributes.attributeName == "Wellness ID"&& (wid.attributes.attributeValue == null ||wid.attributes.attributeValue == ""))
                                             {
                                                 r.EW_Policy = "N";
                                             }
@@ -499,8 +499,8 @@ namespace BraveTix
                     
                     catch (Exception ex)
                     {
-                        ex.Message.ToString();
-                        
+                        r.responsemessege = ex.Message.ToString();
+                        proposal.Response.Add(r);
                     }
                 }
             }

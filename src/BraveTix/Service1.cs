@@ -40,9 +40,9 @@ namespace BraveTix
             Response r = new Response();
 
 
-            string source =  req.SourceName.ToString();
-            string mcode = req.MemberCode.ToString();
-            string pnum = req.ProposalNumber.ToString();
+            string source =  req.SourceName?.ToString();
+            string mcode = req.MemberCode?.ToString();
+            string pnum = req.ProposalNumber?.ToString() ?? "";
 
 
             string api1 = System.Configuration.ConfigurationManager.AppSettings.Get("APIBaseUrl") + "/RenewalRetail/getEntity?proposalNumber="+Uri.EscapeDataString(pnum)+"";
@@ -53,7 +53,7 @@ namespace BraveTix
             serLog.Add("@RequestUri", System.ServiceModel.OperationContext.Current.IncomingMessageHeaders.To.ToString());
             serLog.Add("@RequestMessage", log);
             int logid1 = validate.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
-            reqq.partyCode = req.MemberCode.ToString();
+            reqq.partyCode = req.MemberCode?.ToString();
 
             log1 = new JavaScriptSerializer().Serialize(reqq);
             if (string.IsNullOrEmpty(pnum) && (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(mcode)))
@@ -82,7 +82,7 @@ namespace BraveTix
                     serLog.Add("@Id", logid);
                     serLog.Add("@ResMessage", logres);
                     validate.execute_sprc("SP_UpdateLogs", serLog);
-                    sourname = req.SourceName.ToString();
+                    sourname = req.SourceName?.ToString();
                     if (sourname != "" && sourname != null)
                     {
                             cer = p.getproposaldetail(logres, sourname);
@@ -120,7 +120,7 @@ namespace BraveTix
                     validate.execute_sprc("SP_UpdateLogs", serLog);
 
                     Searchentityres res = new JavaScriptSerializer().Deserialize<Searchentityres>(logres);
-                    foreach (var prop in res.searchEntityDetail)
+                    foreach (var prop in res.searchEntityDetail ?? new List<SearchEntityDetail>())
                     {
                         snum = prop.proposalNumber.ToString();
                         numbers.Add(snum);
@@ -131,7 +131,7 @@ namespace BraveTix
                     {
                         if (res.response.responseCode == "200" && uniqueCount > 0)
                         {
-                            cer.Response = new List<Response>(uniqueCount);
+                            cer.Response = cer.Response ?? new List<Response>(uniqueCount);
                             foreach (string n in set)
                             {
 
@@ -146,7 +146,7 @@ namespace BraveTix
                                 serLog.Add("@Id", logid);
                                 serLog.Add("@ResMessage", logres);
                                 validate.execute_sprc("SP_UpdateLogs", serLog);
-                                sourname = req.SourceName.ToString();
+                                sourname = req.SourceName?.ToString();
                                 if (sourname != "" && sourname != null)
                                 {
                                     cer.Response.AddRange(p.getproposaldetail(logres, sourname).Response);

@@ -33,9 +33,9 @@ namespace GETNetPremium_Portal
             string url = apiurl;
             string response = "0.0";
             // The policy is always queried with an empty partyCode, and the party is picked out of
-            // the response below. CreationDateTime uses a 12-hour clock with no AM/PM marker, and
+            // the response below. CreationDateTime uses a 24-hour clock, and
             // TODID is a fresh GUID on every call.
-            string requestXml = "{\"Metadata\": {\"Sender\": {\"ServiceCode\": \"SRV027\",\"LogicalID\": \"BaNCS\", \"TaskID\": \"PolicyWise Retrieval\",\"ReferenceID\": \"10023\", \"CreationDateTime\": \"" + DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + "\",\"TODID\": \"" + Convert.ToString(Guid.NewGuid()) + "\" } }, \"HRS_POLICYWISE_RETRIEVAL\": { \"policy_number\":\"" + pNo + "\",\"partyCode\": \"\"  }}";
+            string requestXml = "{\"Metadata\": {\"Sender\": {\"ServiceCode\": \"SRV027\",\"LogicalID\": \"BaNCS\", \"TaskID\": \"PolicyWise Retrieval\",\"ReferenceID\": \"10023\", \"CreationDateTime\": \"" + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "\",\"TODID\": \"" + Convert.ToString(Guid.NewGuid()) + "\" } }, \"HRS_POLICYWISE_RETRIEVAL\": { \"policy_number\":\"" + pNo + "\",\"partyCode\": \"\"  }}";
 
             ESBLoggerDBUtility.ESBLoggerOBJ objESBLog = new ESBLoggerDBUtility.ESBLoggerOBJ();
             objESBLog.uri = url;
