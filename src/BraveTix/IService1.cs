@@ -1,18 +1,6 @@
-using System;
-using System.Data.SqlClient;
 using System.Collections.Generic;
-using System.Web;
-using System.Net.Mail;
-using Microsoft.CSharp;
-using System.CodeDom.Compiler;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using System.Web.Script.Serialization;
-using System.Web.Configuration;
-
-using BraveTix;
 
 namespace BraveTix
 {

@@ -1,10 +1,5 @@
-using ClaimSearchINFO;
-using GETNetPremium_Portal;
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
-using System.Net.NetworkInformation;
-using System.Web;
 using System.Web.Script.Serialization;
 
 namespace BraveTix

@@ -1,13 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Web.Script.Serialization;
-using System.Web;
 using ClaimSearchINFO;
-using GETNetPremium_Portal;
-using Newtonsoft.Json;
-using static BraveTix.Getproposaldetail;
 
 namespace BraveTix
 {
