@@ -12,8 +12,6 @@ namespace ClaimSearchINFO
 
             try
             {
-                APIRequest req = new APIRequest();
-                req.MaxJsonLength = int.MaxValue;
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = "GET";
 
@@ -26,8 +24,7 @@ namespace ClaimSearchINFO
                     StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
 
 
-                    String readValue = reader.ReadToEnd();
-                    responseXML = readValue;
+                    responseXML = reader.ReadToEnd();
 
 
 
@@ -47,7 +44,5 @@ namespace ClaimSearchINFO
 
             }
         }
-
-        public int MaxJsonLength { get; set; }
     }
 }
