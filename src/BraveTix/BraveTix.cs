@@ -9,12 +9,12 @@ namespace BraveTix
     public class Apirequest1
     {
         /// <summary>
-        /// Posts a JSON body and reports success through the return value. On success responseXML
+        /// Posts a JSON body and reports success through the return value. On success responseJson
         /// is the numeric status and the body joined by "_", e.g. "200_{...}". On any exception it
         /// holds only the exception message and false is returned. HTTP error statuses make
         /// GetResponse throw WebException, so they arrive as false with the message, not the body.
         /// </summary>
-        public bool callsearchEntityApi(string url, string requestXML, ref string responseXML)
+        public bool callsearchEntityApi(string url, string requestJson, ref string responseJson)
         {
             try
             {
@@ -22,11 +22,10 @@ namespace BraveTix
                 webRequest.Method = "POST";
                 webRequest.ProtocolVersion = HttpVersion.Version11;
                 webRequest.ContentType = "application/json";
-                String test = requestXML;
 
                 // ContentLength must equal the bytes written, so it counts UTF-8 bytes rather than
                 // characters. "é" is one character but two bytes.
-                webRequest.ContentLength = Encoding.UTF8.GetByteCount(test);
+                webRequest.ContentLength = Encoding.UTF8.GetByteCount(requestJson);
                 // 180000 ms, i.e. three minutes.
                 webRequest.Timeout = 180000;
                 // A null proxy disables proxying, so the request connects directly.
@@ -36,8 +35,8 @@ namespace BraveTix
                     if (requestStream == null)
                         return false;
                     //Writing the input string into the stream.
-                    byte[] xmlBytes = Encoding.UTF8.GetBytes(test);
-                    requestStream.Write(xmlBytes, 0, xmlBytes.Length);
+                    byte[] jsonBytes = Encoding.UTF8.GetBytes(requestJson);
+                    requestStream.Write(jsonBytes, 0, jsonBytes.Length);
                     requestStream.Close();
                 }
                 //Getting the response.
@@ -47,12 +46,12 @@ namespace BraveTix
                 StreamReader sr = new StreamReader(webResponse.GetResponseStream(), System.Text.Encoding.UTF8);
                 string result = sr.ReadToEnd();
                 webResponse.Close();
-                responseXML = statusCode.ToString() + "_" + result;
+                responseJson = statusCode.ToString() + "_" + result;
                 return true;
             }
             catch (Exception r)
             {
-                responseXML = r.Message;
+                responseJson = r.Message;
                 return false;
 
             }

@@ -7,7 +7,7 @@ namespace ClaimSearchINFO
 {
     class APIRequest
     {
-        public bool callApi(string url, ref string responseXML)
+        public bool callApi(string url, ref string responseJson)
         {
 
             try
@@ -24,7 +24,7 @@ namespace ClaimSearchINFO
                     StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
 
 
-                    responseXML = reader.ReadToEnd();
+                    responseJson = reader.ReadToEnd();
 
 
 
@@ -39,7 +39,7 @@ namespace ClaimSearchINFO
 
             catch (Exception ex)
             {
-                responseXML = ex.Message;
+                responseJson = ex.Message;
                 return false;
 
             }
