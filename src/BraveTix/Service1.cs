@@ -10,19 +10,17 @@ namespace BraveTix
     {
         public Getproposaldetail getproposaldetail(Request req)
         {
-            string log = string.Empty;
-            string log1 = string.Empty;
-            string log2 = string.Empty;
+            string requestLog = string.Empty;
+            string searchLog = string.Empty;
+            string detailLog = string.Empty;
             string logres = string.Empty;
-            string datares = string.Empty;
 
-            Getproposaldetail c = new Getproposaldetail();
-            DAL validate = new DAL();
-            SearchReq reqq = new SearchReq();
-            Getproposaldetail cer = new Getproposaldetail();
+            DAL dal = new DAL();
+            SearchReq searchReq = new SearchReq();
+            Getproposaldetail detail = new Getproposaldetail();
             Hashtable serLog = new Hashtable();
-            APIRequest XlApi = new APIRequest();
-            Apirequest1 ap = new Apirequest1();
+            APIRequest apiRequest = new APIRequest();
+            Apirequest1 entitySearch = new Apirequest1();
 
             string sourname = string.Empty;
 
@@ -30,27 +28,26 @@ namespace BraveTix
             string snum = string.Empty;
             List<string> numbers = new List<string>();
 
-            Getproposaldetail c1 = new Getproposaldetail();
-            c1.Response = new List<Response>();
-            Response r = new Response();
+            Getproposaldetail errorDetail = new Getproposaldetail();
+            errorDetail.Response = new List<Response>();
 
 
-            string source =  req.SourceName?.ToString();
-            string mcode = req.MemberCode?.ToString();
-            string pnum = req.ProposalNumber?.ToString() ?? "";
+            string source =  req.SourceName;
+            string mcode = req.MemberCode;
+            string pnum = req.ProposalNumber ?? "";
 
 
-            string api1 = System.Configuration.ConfigurationManager.AppSettings.Get("APIBaseUrl") + "/RenewalRetail/getEntity?proposalNumber="+Uri.EscapeDataString(pnum)+"";
-            string api2 = System.Configuration.ConfigurationManager.AppSettings.Get("APIBaseUrl") + "/HealthCore/searchEntity";
+            string getEntityUrl = System.Configuration.ConfigurationManager.AppSettings.Get("APIBaseUrl") + "/RenewalRetail/getEntity?proposalNumber="+Uri.EscapeDataString(pnum)+"";
+            string searchEntityUrl = System.Configuration.ConfigurationManager.AppSettings.Get("APIBaseUrl") + "/HealthCore/searchEntity";
 
-            log = new JavaScriptSerializer().Serialize(req);
+            requestLog = new JavaScriptSerializer().Serialize(req);
             serLog.Clear();
             serLog.Add("@RequestUri", System.ServiceModel.OperationContext.Current.IncomingMessageHeaders.To.ToString());
-            serLog.Add("@RequestMessage", log);
-            int logid1 = validate.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
-            reqq.partyCode = req.MemberCode?.ToString();
+            serLog.Add("@RequestMessage", requestLog);
+            int requestLogId = dal.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
+            searchReq.partyCode = req.MemberCode;
 
-            log1 = new JavaScriptSerializer().Serialize(reqq);
+            searchLog = new JavaScriptSerializer().Serialize(searchReq);
             if (string.IsNullOrEmpty(pnum) && (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(mcode)))
             {
                 var error1 = new Response
@@ -59,8 +56,8 @@ namespace BraveTix
                     " or Member Code with SourceName."
 
                 };
-                c1.Response.Add(error1);
-                return c1;
+                errorDetail.Response.Add(error1);
+                return errorDetail;
             }
             else
             {
@@ -68,51 +65,51 @@ namespace BraveTix
                 if (!string.IsNullOrEmpty(req.ProposalNumber))
                 {
                     serLog.Clear();
-                    serLog.Add("@RequestUri", api1);
+                    serLog.Add("@RequestUri", getEntityUrl);
                     serLog.Add("@RequestMessage", "");
-                    int logid = validate.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
-                    XlApi.callApi(api1, ref logres);
+                    int logid = dal.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
+                    apiRequest.callApi(getEntityUrl, ref logres);
                     logres = logres.Replace("200_", "");
                     serLog.Clear();
                     serLog.Add("@Id", logid);
                     serLog.Add("@ResMessage", logres);
-                    validate.execute_sprc("SP_UpdateLogs", serLog);
-                    sourname = req.SourceName?.ToString();
+                    dal.execute_sprc("SP_UpdateLogs", serLog);
+                    sourname = req.SourceName;
                     if (sourname != "" && sourname != null)
                     {
-                            cer = p.getproposaldetail(logres, sourname);
+                            detail = p.getproposaldetail(logres, sourname);
 
-                            log2 = new JavaScriptSerializer().Serialize(cer);
+                            detailLog = new JavaScriptSerializer().Serialize(detail);
                             serLog.Clear();
-                            serLog.Add("@Id", logid1);
-                            serLog.Add("@ResMessage", log2);
-                            validate.execute_sprc("SP_UpdateLogs", serLog);
+                            serLog.Add("@Id", requestLogId);
+                            serLog.Add("@ResMessage", detailLog);
+                            dal.execute_sprc("SP_UpdateLogs", serLog);
                        
                     }
 
                     else if (sourname == "" || sourname == null)
                     {
-                        cer = p.getproposaldetail(logres, sourname);
+                        detail = p.getproposaldetail(logres, sourname);
 
-                        log2 = new JavaScriptSerializer().Serialize(cer);
+                        detailLog = new JavaScriptSerializer().Serialize(detail);
                         serLog.Clear();
-                        serLog.Add("@Id", logid1);
-                        serLog.Add("@ResMessage", log2);
-                        validate.execute_sprc("SP_UpdateLogs", serLog);
+                        serLog.Add("@Id", requestLogId);
+                        serLog.Add("@ResMessage", detailLog);
+                        dal.execute_sprc("SP_UpdateLogs", serLog);
                     }
                 }
                 if (!string.IsNullOrEmpty(req.MemberCode))
                 {
                     serLog.Clear();
-                    serLog.Add("@RequestUri", api2);
-                    serLog.Add("@RequestMessage", log1);
-                    int logid2 = validate.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
-                    ap.callsearchEntityApi(api2, log1, ref logres);
+                    serLog.Add("@RequestUri", searchEntityUrl);
+                    serLog.Add("@RequestMessage", searchLog);
+                    int searchLogId = dal.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
+                    entitySearch.callsearchEntityApi(searchEntityUrl, searchLog, ref logres);
                     logres = logres.Replace("200_", "");
                     serLog.Clear();
-                    serLog.Add("@Id", logid2);
+                    serLog.Add("@Id", searchLogId);
                     serLog.Add("@ResMessage", logres);
-                    validate.execute_sprc("SP_UpdateLogs", serLog);
+                    dal.execute_sprc("SP_UpdateLogs", serLog);
 
                     Searchentityres res = new JavaScriptSerializer().Deserialize<Searchentityres>(logres);
                     foreach (var prop in res.searchEntityDetail ?? new List<SearchEntityDetail>())
@@ -126,50 +123,50 @@ namespace BraveTix
                     {
                         if (res.response.responseCode == "200" && uniqueCount > 0)
                         {
-                            cer.Response = cer.Response ?? new List<Response>(uniqueCount);
+                            detail.Response = detail.Response ?? new List<Response>(uniqueCount);
                             foreach (string n in set)
                             {
 
-                                String api3 = System.Configuration.ConfigurationManager.AppSettings.Get("UnderwritingBaseUrl") + "/BaNCSServicesHL/api/UnderwritingServices/HealthMember/13.0/getEntity?proposalNumber=" + Uri.EscapeDataString(n);
+                                String underwritingUrl = System.Configuration.ConfigurationManager.AppSettings.Get("UnderwritingBaseUrl") + "/BaNCSServicesHL/api/UnderwritingServices/HealthMember/13.0/getEntity?proposalNumber=" + Uri.EscapeDataString(n);
                                 serLog.Clear();
-                                serLog.Add("@RequestUri", api3);
+                                serLog.Add("@RequestUri", underwritingUrl);
                                 serLog.Add("@RequestMessage", "");
-                                int logid = validate.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
-                                XlApi.callApi(api3, ref logres);
+                                int logid = dal.execute_sprc_with_return("sp_TPA_InsertServiceLog", serLog);
+                                apiRequest.callApi(underwritingUrl, ref logres);
                                 logres = logres.Replace("200_", "");
                                 serLog.Clear();
                                 serLog.Add("@Id", logid);
                                 serLog.Add("@ResMessage", logres);
-                                validate.execute_sprc("SP_UpdateLogs", serLog);
-                                sourname = req.SourceName?.ToString();
+                                dal.execute_sprc("SP_UpdateLogs", serLog);
+                                sourname = req.SourceName;
                                 if (sourname != "" && sourname != null)
                                 {
-                                    cer.Response.AddRange(p.getproposaldetail(logres, sourname).Response);
+                                    detail.Response.AddRange(p.getproposaldetail(logres, sourname).Response);
 
-                                    log2 = new JavaScriptSerializer().Serialize(cer);
+                                    detailLog = new JavaScriptSerializer().Serialize(detail);
                                     serLog.Clear();
-                                    serLog.Add("@Id", logid1);
-                                    serLog.Add("@ResMessage", log2);
-                                    validate.execute_sprc("SP_UpdateLogs", serLog);
+                                    serLog.Add("@Id", requestLogId);
+                                    serLog.Add("@ResMessage", detailLog);
+                                    dal.execute_sprc("SP_UpdateLogs", serLog);
 
                                 }
 
                                 else if (sourname == "" || sourname == null)
                                 {
-                                    cer.Response.AddRange(p.getproposaldetail(logres, sourname).Response);
+                                    detail.Response.AddRange(p.getproposaldetail(logres, sourname).Response);
 
-                                    log2 = new JavaScriptSerializer().Serialize(cer);
+                                    detailLog = new JavaScriptSerializer().Serialize(detail);
                                     serLog.Clear();
-                                    serLog.Add("@Id", logid1);
-                                    serLog.Add("@ResMessage", log2);
-                                    validate.execute_sprc("SP_UpdateLogs", serLog);
+                                    serLog.Add("@Id", requestLogId);
+                                    serLog.Add("@ResMessage", detailLog);
+                                    dal.execute_sprc("SP_UpdateLogs", serLog);
                                 }
                             }
                         }
                     }
                 }
                
-                return cer;
+                return detail;
                }
                 
             }
