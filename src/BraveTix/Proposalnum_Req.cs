@@ -15,9 +15,7 @@ namespace BraveTix
         public Getproposaldetail getproposaldetail(string res,string Sourcename)
         {
             
-            string responsestr = string.Empty;
-            string d = res;
-            string resindi = CleanJson(d);
+            string resindi = CleanJson(res);
             Getproposaldetail proposal = new Getproposaldetail();
             proposal.Response = new List<Response>();
             Response r = new Response();
@@ -29,14 +27,9 @@ namespace BraveTix
             MemberDetails md = new MemberDetails();
             r.premiumDetails = new List<PremiumDetails1>();
             PremiumDetails1 pr = new PremiumDetails1();
-            string sitype = string.Empty;
             string branch = string.Empty;
             string utype = string.Empty;
-            string versionadd = string.Empty;
-            string productVersion = string.Empty;
-            string rel = string.Empty;
             string HealthReturn = "N";
-            string DCNNumber = string.Empty;
             r.vchProposalType = "Policy";
             try
             {
@@ -103,7 +96,6 @@ namespace BraveTix
                                         {
 
                                             r.SumInsuredType = CodeLookup.GetReferenceValue("SumInsuredType", bsc.value.ToString(), "bancs_Code_TO_filter_Code");
-                                            sitype = bsc.value.ToString();
                                         }
 
                                     }
@@ -140,8 +132,7 @@ namespace BraveTix
 
                                 if (g.entityDetail.entityDetails.policyStatus != null && g.entityDetail.entityDetails.policyStatus != "")
                                 {
-                                    versionadd = g.entityDetail.entityDetails.policyStatus.ToString();
-                                    r.ProposalStatus = CodeLookup.GetReferenceValue("Policy_Status", versionadd, "bancs_Code_TO_filter_Code");
+                                    r.ProposalStatus = CodeLookup.GetReferenceValue("Policy_Status", g.entityDetail.entityDetails.policyStatus, "bancs_Code_TO_filter_Code");
                                     r.ProposalRemarks = r.ProposalStatus.ToString();
                                 }
 
@@ -149,8 +140,7 @@ namespace BraveTix
                                 if (g.entityDetail.entityDetails.policySubStatus != "" && g.entityDetail.entityDetails.policySubStatus != null)
                                 {
 
-                                    productVersion = g.entityDetail.entityDetails.policySubStatus.ToString();
-                                    r.ProposalSubStatus = CodeLookup.GetReferenceValue("PolicySubStatus", productVersion, "bancs_Code_TO_filter_Code");
+                                    r.ProposalSubStatus = CodeLookup.GetReferenceValue("PolicySubStatus", g.entityDetail.entityDetails.policySubStatus, "bancs_Code_TO_filter_Code");
 
                                 }
                                 else if (g.entityDetail.entityDetails.policySubStatus == null)
@@ -161,8 +151,7 @@ namespace BraveTix
 
                                 if (g.entityDetail.entityDetails.policyTerm != null && g.entityDetail.entityDetails.policyTerm != "")
                                 {
-                                    utype = g.entityDetail.entityDetails.policyTerm.ToString();
-                                    r.PolicyTenure = utype + " Year";
+                                    r.PolicyTenure = g.entityDetail.entityDetails.policyTerm + " Year";
                                 }
                                 if (g.entityDetail.entityDetails.productName != null && g.entityDetail.entityDetails.productName != "")
                                 {
@@ -317,8 +306,7 @@ namespace BraveTix
                                         {
                                             r.Relation = CodeLookup.GetReferenceValue("Relations", m2.value.ToString(), "bancs_Code_TO_filter_desc");
 
-                                            rel = m2.value.ToString();
-                                            r.MemberTypeDesc = CodeLookup.GetReferenceValue("Relations", rel, "bancs_Code_TO_filter_desc");
+                                            r.MemberTypeDesc = CodeLookup.GetReferenceValue("Relations", m2.value, "bancs_Code_TO_filter_desc");
 
 
 
@@ -494,7 +482,7 @@ namespace BraveTix
                     
                     catch (Exception ex)
                     {
-                        r.responsemessege = ex.Message.ToString();
+                        r.responsemessege = ex.Message;
                         proposal.Response.Add(r);
                     }
                 }
