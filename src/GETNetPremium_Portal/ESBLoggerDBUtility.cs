@@ -30,43 +30,42 @@ namespace GETNetPremium_Portal
         public string MakeCallHRAmount(string pNo, string strPartyCode)
         {
             string apiurl = ConfigurationManager.AppSettings.Get("GetHRAPI");
-            string url = apiurl;
             string response = "0.0";
             // The policy is always queried with an empty partyCode, and the party is picked out of
             // the response below. CreationDateTime uses a 24-hour clock, and
             // TODID is a fresh GUID on every call.
-            string requestXml = "{\"Metadata\": {\"Sender\": {\"ServiceCode\": \"SRV027\",\"LogicalID\": \"BaNCS\", \"TaskID\": \"PolicyWise Retrieval\",\"ReferenceID\": \"10023\", \"CreationDateTime\": \"" + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "\",\"TODID\": \"" + Convert.ToString(Guid.NewGuid()) + "\" } }, \"HRS_POLICYWISE_RETRIEVAL\": { \"policy_number\":\"" + pNo + "\",\"partyCode\": \"\"  }}";
+            string requestJson = "{\"Metadata\": {\"Sender\": {\"ServiceCode\": \"SRV027\",\"LogicalID\": \"BaNCS\", \"TaskID\": \"PolicyWise Retrieval\",\"ReferenceID\": \"10023\", \"CreationDateTime\": \"" + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "\",\"TODID\": \"" + Convert.ToString(Guid.NewGuid()) + "\" } }, \"HRS_POLICYWISE_RETRIEVAL\": { \"policy_number\":\"" + pNo + "\",\"partyCode\": \"\"  }}";
 
             ESBLoggerDBUtility.ESBLoggerOBJ objESBLog = new ESBLoggerDBUtility.ESBLoggerOBJ();
-            objESBLog.uri = url;
-            objESBLog.reqMsg = requestXml;
+            objESBLog.uri = apiurl;
+            objESBLog.reqMsg = requestJson;
             objESBLog.reqDT = DateTime.Now;
             try
             {
-                HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(@url);
+                HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(@apiurl);
                 webRequest.Method = "POST";
                 webRequest.ContentType = "application/json";
                 // 15000 ms, i.e. 15 seconds.
                 webRequest.Timeout = 15000;
-                Byte[] data = Encoding.UTF8.GetBytes(requestXml);
+                Byte[] data = Encoding.UTF8.GetBytes(requestJson);
                 Stream newStream = webRequest.GetRequestStream();
                 newStream.Write(data, 0, data.Length);
                 newStream.Close();
 
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
-                var reader = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+                var responseBody = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
                 webResponse.Close();
 
-                ESBLoggerDBUtility.HRReturnResponse quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.HRReturnResponse>(reader);
+                ESBLoggerDBUtility.HRReturnResponse hrResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.HRReturnResponse>(responseBody);
                 objESBLog.respDT = DateTime.Now;
-                objESBLog.resMsg = reader.ToString();
+                objESBLog.resMsg = responseBody;
                 
 
                 // With "dummy", a null HRS_POLICYWISE_RETRIEVAL leaves the default "0.0" in place.
                 if (strPartyCode == "dummy")
                 {
-                    if (quoteResponse.HRS_POLICYWISE_RETRIEVAL != null)
-                        response = quoteResponse.HRS_POLICYWISE_RETRIEVAL.hr_balance_policy_level;
+                    if (hrResponse.HRS_POLICYWISE_RETRIEVAL != null)
+                        response = hrResponse.HRS_POLICYWISE_RETRIEVAL.hr_balance_policy_level;
                 }
                 else
                 {
@@ -75,7 +74,7 @@ namespace GETNetPremium_Portal
 
                     // If HRS_POLICYWISE_RETRIEVAL or its party list is null here, the exception is
                     // caught below and "0.0" is returned.
-                    foreach (ESBLoggerDBUtility.partywisehrdetails pwhd in quoteResponse.HRS_POLICYWISE_RETRIEVAL.partywise_hr_details)
+                    foreach (ESBLoggerDBUtility.partywisehrdetails pwhd in hrResponse.HRS_POLICYWISE_RETRIEVAL.partywise_hr_details)
                     {
                         if (pwhd.partyCode == strPartyCode)
                         {
@@ -123,7 +122,6 @@ namespace GETNetPremium_Portal
             policyNo = !String.IsNullOrEmpty(policyNo) ? policyNo.TrimEnd(',') : string.Empty;
             List<string> pList = (policyNo.Split(',').ToList());
             string responsestr = string.Empty;
-            string apiurl = string.Empty;
             foreach (var str in pList)
             {
                 // Results are joined in input order, e.g. "R1,02|...,R3". An empty result in the
@@ -170,12 +168,12 @@ namespace GETNetPremium_Portal
                 webRequest.Proxy = new System.Net.WebProxy();
                 
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
-                var reader = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+                var responseBody = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
                 webResponse.Close();
 
-                ESBLoggerDBUtility.GetrenewalPropslResp quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.GetrenewalPropslResp>(reader);
+                ESBLoggerDBUtility.GetrenewalPropslResp quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.GetrenewalPropslResp>(responseBody);
                 objESBLog.respDT = DateTime.Now;
-                objESBLog.resMsg = reader.ToString();
+                objESBLog.resMsg = responseBody;
                 
                 // The first matching branch wins, in this order: response code "1001", no quotes,
                 // an existing renewed policy on a non-split "N" quote, an "N" proposal number, and
@@ -245,12 +243,12 @@ namespace GETNetPremium_Portal
                 HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(@url);
                 webRequest.Method = "GET";
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
-                var reader = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+                var responseBody = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
                 webResponse.Close();
 
-                ESBLoggerDBUtility.GetRenewalDetailsResp quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.GetRenewalDetailsResp>(reader);
+                ESBLoggerDBUtility.GetRenewalDetailsResp quoteResponse = JsonConvert.DeserializeObject<ESBLoggerDBUtility.GetRenewalDetailsResp>(responseBody);
                 objESBLog.respDT = DateTime.Now;
-                objESBLog.resMsg = reader.ToString();
+                objESBLog.resMsg = responseBody;
                 response = quoteResponse.renewedQuotes.Count > 0 ? quoteResponse.renewedQuotes[0].ToString() : string.Empty;
             }
             catch (Exception ex)
