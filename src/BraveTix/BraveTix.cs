@@ -58,8 +58,8 @@ namespace BraveTix
         }
     }
     /// <summary>
-    /// Properties typed object accept any JSON value, and Newtonsoft fills them with null, a
-    /// primitive, or a JObject or JArray.
+    /// Properties typed object accept any JSON value, and JavaScriptSerializer fills them with
+    /// null, a primitive, a dictionary or a list.
     /// </summary>
     public class Attribute
     {

@@ -16,7 +16,7 @@ namespace BraveTix
     }
 
     /// <summary>
-    /// Mirrors the entity payload as it arrives. Property names are the JSON keys. Newtonsoft.Json
+    /// Mirrors the entity payload as it arrives. Property names are the JSON keys. JavaScriptSerializer
     /// matches keys to names without regard to case when reading, but writes each name exactly as
     /// declared, so renaming a property changes the output key. Members typed object take whatever
     /// token is sent: null, a string, a number or a nested JSON value. Callers must check the
@@ -483,7 +483,7 @@ namespace BraveTix
     }
 
     /// <summary>
-    /// Binds only a "messages6" key, not "messages". Newtonsoft.Json needs the names to match apart
+    /// Binds only a "messages6" key, not "messages". JavaScriptSerializer needs the names to match apart
     /// from case, so a payload sending "messages" leaves this null.
     /// </summary>
     public class Response6
