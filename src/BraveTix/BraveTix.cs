@@ -49,9 +49,9 @@ namespace BraveTix
                 responseJson = statusCode.ToString() + "_" + result;
                 return true;
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                responseJson = r.Message;
+                responseJson = ex.Message;
                 return false;
 
             }

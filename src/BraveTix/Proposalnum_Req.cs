@@ -241,15 +241,15 @@ namespace BraveTix
                                     {
                                         md.Partycode = v.party.partyCode.ToString();
                                     }
-                                    foreach (MemberDetail md7 in v.memberDetails)
+                                    foreach (MemberDetail memberDetail in v.memberDetails)
                                     {
-                                        if (md7.name == "Email ID" && !string.IsNullOrEmpty(md7?.value))
+                                        if (memberDetail.name == "Email ID" && !string.IsNullOrEmpty(memberDetail?.value))
                                         {
-                                            md.EmailId = md7?.value.ToString();
+                                            md.EmailId = memberDetail?.value.ToString();
                                         }
-                                        if (md7.name == "Mobile Number" && !string.IsNullOrEmpty(md7?.value))
+                                        if (memberDetail.name == "Mobile Number" && !string.IsNullOrEmpty(memberDetail?.value))
                                         {
-                                            md.MobileNo = md7?.value.ToString();
+                                            md.MobileNo = memberDetail?.value.ToString();
                                         }
                                     }
                                     foreach (var msh in v.member_status_history_details)
@@ -489,7 +489,7 @@ namespace BraveTix
             }
             catch
             {
-                Invalidres ct1 = new JavaScriptSerializer().Deserialize<Invalidres>(resindi);
+                Invalidres invalid = new JavaScriptSerializer().Deserialize<Invalidres>(resindi);
 
                 r.responsemessege = "Invalid Proposal Number";
                 r.premiumDetails.Add(pr);
